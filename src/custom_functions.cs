@@ -54,8 +54,8 @@ public class custom_functions : MonoBehaviour {
 				animation_completed = true;
 			}
 			
-			// Any positive wait this short resumes on a later frame.
-			yield return new WaitForSeconds(0.0001f);
+			// Resumes next frame; a WaitForSeconds would never end while timeScale is 0.
+			yield return null;
 			
 			i++;
 		}

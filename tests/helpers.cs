@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Loads the scene with the host's loader and plays it through the host's commands.
+public static class game {
+	public static void load(params string[] commands) {
+		scene.load();
+		play(commands);
+	}
+
+	public static void play(params string[] commands) {
+		foreach (var command in commands) program.execute(command);
+	}
+
+	// What the commands print, as the host would show it.
+	public static string output(params string[] commands) {
+		var before = Console.Out;
+		var writer = new StringWriter();
+		Console.SetOut(writer);
+		try {
+			play(commands);
+		} finally {
+			Console.SetOut(before);
+		}
+		return writer.ToString();
+	}
+
+	public static gameplay gameplay_script => GameObject.Find("1_GamePlay_object").GetComponent<gameplay>();
+	public static sounds sounds_script => GameObject.Find("1_GamePlay_object").GetComponent<sounds>();
+	public static game_gui gui => GameObject.Find("3_GUI").GetComponent<game_gui>();
+	public static controls controls_script => GameObject.Find("1_GamePlay_object").GetComponent<controls>();
+	public static character_script characterScript => GameObject.Find("7_character").GetComponent<character_script>();
+	public static GameObject plugins => GameObject.Find("plugins_object");
+
+	public static T field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+}
