@@ -136,9 +136,9 @@ public static class scene {
 		character.AddComponent<character_script>();
 		var pivot = make("character_pivot", character.transform);
 		clips(make("character_helper", pivot.transform), "menu_idle", "idle_going_up", "idle_coming_down", "flip", "land_on_rope", "jump_from_rope", "spin", "die", "coming_down", "blade_power_up");
-		box(make("character_feet_collider", pivot.transform, y: -0.9f), 0.8f, 0.4f, 2);
-		box(make("character_body_collider", pivot.transform), 0.8f, 1.4f, 2);
-		for (int i = 1; i <= 7; i++) box(make("box_" + i, pivot.transform, y: (i - 4) * 0.25f), 0.6f, 0.3f, 2);
+		box(make("character_feet_collider", pivot.transform, y: -0.6f), 0.6f, 0.3f, 2);
+		box(make("character_body_collider", pivot.transform), 0.8f, 1.2f, 2);
+		for (int i = 1; i <= 7; i++) box(make("box_" + i, pivot.transform, y: (i - 4) * 0.15f), 0.6f, 0.3f, 2);
 		make("temp_cube", character.transform, z: 1);
 		make("temp_cube_2", character.transform, z: -1);
 		foreach (var n in new[] { "character_take_shock_pose", "rocket", "speed_effect_1", "speed_effect_2", "blade" }) make(n, character.transform, active: false);

@@ -155,7 +155,7 @@ public class main_collider : MonoBehaviour {
             }
             else
             {
-                loopable_object.GetChild(0).localScale = new Vector3(0, active_area.GetChild(i).GetComponent<BoxCollider>().bounds.size.y, 0);
+                loopable_object.GetChild(0).localScale = new Vector3(1, active_area.GetChild(i).GetComponent<BoxCollider>().bounds.size.y, 1);
             }
 
         }

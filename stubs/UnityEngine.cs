@@ -350,10 +350,37 @@ public class Rigidbody : Component {
 	public void AddForce(float x, float y, float z) => velocity = velocity + new Vector3(x, y, z) * Time.deltaTime;
 }
 
+// A box in the world: its centre, its three axes and its half sizes along them.
+internal struct WorldBox {
+	public Vector3 center, x, y, z, half;
+	internal float radius(Vector3 axis) => half.x * MathF.Abs(Vector3.dot(x, axis)) + half.y * MathF.Abs(Vector3.dot(y, axis)) + half.z * MathF.Abs(Vector3.dot(z, axis));
+	internal Vector3 extent => new Vector3(radius(new Vector3(1, 0, 0)), radius(new Vector3(0, 1, 0)), radius(new Vector3(0, 0, 1)));
+
+	// Separating axes: a box with no volume touches nothing, and boxes that only meet at a face do not overlap.
+	internal bool overlaps(WorldBox b) {
+		if (half.x * half.y * half.z == 0 || b.half.x * b.half.y * b.half.z == 0) return false;
+		var axes = new List<Vector3> { x, y, z, b.x, b.y, b.z };
+		foreach (var u in new[] { x, y, z })
+			foreach (var v in new[] { b.x, b.y, b.z }) {
+				var c = Vector3.cross(u, v);
+				if (c.magnitude > 1e-5f) axes.Add(c * (1 / c.magnitude));
+			}
+		var a = this;
+		var t = b.center - center;
+		return axes.All(axis => MathF.Abs(Vector3.dot(t, axis)) < a.radius(axis) + b.radius(axis));
+	}
+}
+
 public class Collider : Component {
 	public bool enabled = true;
 	public bool isTrigger;
-	public virtual Bounds bounds => default;
+	internal virtual WorldBox box => default;
+	public Bounds bounds {
+		get {
+			var b = box;
+			return new Bounds { center = b.center, size = b.extent * 2 };
+		}
+	}
 	internal Rigidbody body {
 		get {
 			for (var t = transform; t != null; t = t.parent) if (t.rigidbody != null) return t.rigidbody;
@@ -363,19 +390,15 @@ public class Collider : Component {
 	internal bool live => enabled && gameObject.activeInHierarchy;
 }
 
-// A box in its object's space, seen in the world as the box around its rotated and scaled corners.
+// A box in its object's space, turned and scaled with the object.
 public class BoxCollider : Collider {
 	public Vector3 center;
 	public Vector3 size = new Vector3(1, 1, 1);
-	public override Bounds bounds {
+	internal override WorldBox box {
 		get {
-			Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = min * -1;
-			for (int i = 0; i < 8; i++) {
-				var corner = transform.transform_point(center + Vector3.scale(size, new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)));
-				min = new Vector3(MathF.Min(min.x, corner.x), MathF.Min(min.y, corner.y), MathF.Min(min.z, corner.z));
-				max = new Vector3(MathF.Max(max.x, corner.x), MathF.Max(max.y, corner.y), MathF.Max(max.z, corner.z));
-			}
-			return new Bounds { center = (min + max) * 0.5f, size = max - min };
+			var r = transform.rotation;
+			var s = Vector3.scale(size, transform.lossy_scale) * 0.5f;
+			return new WorldBox { center = transform.transform_point(center), x = r * new Vector3(1, 0, 0), y = r * new Vector3(0, 1, 0), z = r * new Vector3(0, 0, 1), half = new Vector3(MathF.Abs(s.x), MathF.Abs(s.y), MathF.Abs(s.z)) };
 		}
 	}
 }
@@ -513,12 +536,13 @@ public static class Physics {
 		hit = default;
 		float best = float.MaxValue;
 		foreach (var c in Engine.colliders.Where(c => c.live && (layerMask & (1 << c.gameObject.layer)) != 0)) {
-			var b = c.bounds;
+			var b = c.box;
+			var local_axes = new[] { b.x, b.y, b.z };
 			float near = 0, far = distance;
 			for (int axis = 0; axis < 3 && near <= far; axis++) {
-				float o = get(ray.origin, axis), d = get(ray.direction, axis), lo = get(b.min, axis), hi = get(b.max, axis);
-				if (MathF.Abs(d) < 1e-9f) { if (o < lo || o > hi) near = float.MaxValue; continue; }
-				float t1 = (lo - o) / d, t2 = (hi - o) / d;
+				float o = Vector3.dot(ray.origin - b.center, local_axes[axis]), d = Vector3.dot(ray.direction, local_axes[axis]), h = get(b.half, axis);
+				if (MathF.Abs(d) < 1e-9f) { if (o < -h || o > h) near = float.MaxValue; continue; }
+				float t1 = (-h - o) / d, t2 = (h - o) / d;
 				near = MathF.Max(near, MathF.Min(t1, t2));
 				far = MathF.Min(far, MathF.Max(t1, t2));
 			}
@@ -532,10 +556,10 @@ public static class Physics {
 
 	static float get(Vector3 v, int axis) => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
 
-	static bool overlap(Bounds a, Bounds b) {
+	static bool apart(Bounds a, Bounds b) {
 		for (int axis = 0; axis < 3; axis++)
-			if (MathF.Min(get(a.max, axis), get(b.max, axis)) - MathF.Max(get(a.min, axis), get(b.min, axis)) <= 0) return false;
-		return true;
+			if (MathF.Min(get(a.max, axis), get(b.max, axis)) <= MathF.Max(get(a.min, axis), get(b.min, axis))) return true;
+		return false;
 	}
 
 	static Object side(Collider c) => (Object)c.body?.gameObject ?? c.gameObject;
@@ -551,14 +575,14 @@ public static class Physics {
 			if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) to.z = from.z;
 			body.transform.position = to;
 		}
-		var live = Engine.colliders.Where(c => c.live).Select(c => (collider: c, side: side(c), bounds: c.bounds)).ToList();
+		var live = Engine.colliders.Where(c => c.live).Select(c => (collider: c, side: side(c), box: c.box, bounds: c.bounds)).ToList();
 		var now = new Dictionary<(Object, Object), (Collider, Collider, Bounds, Bounds)>();
 		foreach (var a in live.Where(a => a.collider.body != null))
 			foreach (var b in live) {
 				var key = (a.side, b.side);
 				if (a.side == b.side || now.ContainsKey(key) || now.ContainsKey((b.side, a.side))) continue;
 				if (ignored.Contains((Math.Min(a.collider.gameObject.layer, b.collider.gameObject.layer), Math.Max(a.collider.gameObject.layer, b.collider.gameObject.layer)))) continue;
-				if (overlap(a.bounds, b.bounds)) now[key] = (a.collider, b.collider, a.bounds, b.bounds);
+				if (!apart(a.bounds, b.bounds) && a.box.overlaps(b.box)) now[key] = (a.collider, b.collider, a.bounds, b.bounds);
 			}
 		var messages = new List<(GameObject, string, object)>();
 		foreach (var (key, (a, b, ab, bb)) in now) {

@@ -17,13 +17,24 @@ public static class game {
 		foreach (var command in commands) program.execute(command);
 	}
 
-	// What the commands print, as the host would show it.
-	public static string output(params string[] commands) {
+	// Runs frames until the condition holds, for at most the given seconds.
+	public static bool until(Func<bool> condition, float seconds) {
+		for (int i = 0; i < seconds * 60; i++) {
+			if (condition()) return true;
+			Engine.frame();
+		}
+		return condition();
+	}
+
+	// What the commands, or the calls, print as the host would show it.
+	public static string output(params string[] commands) => output(() => play(commands));
+
+	public static string output(Action calls) {
 		var before = Console.Out;
 		var writer = new StringWriter();
 		Console.SetOut(writer);
 		try {
-			play(commands);
+			calls();
 		} finally {
 			Console.SetOut(before);
 		}
