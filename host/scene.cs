@@ -18,10 +18,11 @@ public static class scene {
 		return o;
 	}
 
-	static BoxCollider box(GameObject o, float width, float height, float depth, bool trigger = false) {
+	static BoxCollider box(GameObject o, float width, float height, float depth, bool trigger = false, int layer = 0) {
 		var b = o.AddComponent<BoxCollider>();
 		b.size = new Vector3(width, height, depth);
 		b.isTrigger = trigger;
+		o.layer = layer;
 		return b;
 	}
 
@@ -89,8 +90,7 @@ public static class scene {
 		box(make("rope_end_point", active: false, tag: "rope_ends"), 0.5f, 0.5f, 1);
 		make("rope_helper_cube", active: false);
 		var draw_area = make("create_rope_collider", y: -9, tag: "create_rope_collider");
-		draw_area.layer = 12;
-		box(draw_area, 12, 8, 1);
+		box(draw_area, 12, 8, 1, layer: 12);
 
 		gameplay.game_is_active = true;
 		gameplay.gameplay_speed = 1;
@@ -138,7 +138,8 @@ public static class scene {
 		clips(make("character_helper", pivot.transform), "menu_idle", "idle_going_up", "idle_coming_down", "flip", "land_on_rope", "jump_from_rope", "spin", "die", "coming_down", "blade_power_up");
 		box(make("character_feet_collider", pivot.transform, y: -0.6f), 0.6f, 0.3f, 2);
 		box(make("character_body_collider", pivot.transform), 0.8f, 1.2f, 2);
-		for (int i = 1; i <= 7; i++) box(make("box_" + i, pivot.transform, y: (i - 4) * 0.15f), 0.6f, 0.3f, 2);
+		// The seven boxes are on layer 8, which never meets the enemies' layer 9.
+		for (int i = 1; i <= 7; i++) box(make("box_" + i, pivot.transform, y: (i - 4) * 0.15f), 0.6f, 0.3f, 2, layer: 8);
 		make("temp_cube", character.transform, z: 1);
 		make("temp_cube_2", character.transform, z: -1);
 		foreach (var n in new[] { "character_take_shock_pose", "rocket", "speed_effect_1", "speed_effect_2", "blade" }) make(n, character.transform, active: false);
@@ -232,10 +233,10 @@ public static class scene {
 			}
 			var body = make(kind, unit.transform, tag: "enemy");
 			make(kind + "_sprite", body.transform).AddComponent<tk2dSpriteAnimator>().Play(kind + "_idle");
-			if (kind == "ufo") box(make("ufo_collider", body.transform, tag: "ufo_collider"), 1.5f, 1, 2);
-			else box(make(kind + "_body_collider", body.transform, y: -0.3f, tag: kind + "_body_collider"), 1.2f, 1, 2);
-			if (kind == "red_ninja" || kind == "red_alien") box(make(kind + "_head_collider", body.transform, y: 0.5f, tag: kind + "_head_collider"), 0.8f, 0.5f, 2);
-			if (kind == "side_ninja") box(make("shuriken", body.transform, -formation * 1.2f, tag: "shuriken_collider"), 0.5f, 0.5f, 2);
+			if (kind == "ufo") box(make("ufo_collider", body.transform, tag: "ufo_collider"), 1.5f, 1, 2, layer: 9);
+			else box(make(kind + "_body_collider", body.transform, y: -0.3f, tag: kind + "_body_collider"), 1.2f, 1, 2, layer: 9);
+			if (kind == "red_ninja" || kind == "red_alien") box(make(kind + "_head_collider", body.transform, y: 0.5f, tag: kind + "_head_collider"), 0.8f, 0.5f, 2, layer: 9);
+			if (kind == "side_ninja") box(make("shuriken", body.transform, -formation * 1.2f, tag: "shuriken_collider"), 0.5f, 0.5f, 2, layer: 9);
 			if (units == 4 && kind == "red_ninja") for (int part = 1; part <= 3; part++) make("part_" + part, unit.transform);
 		}
 		return root.transform;

@@ -170,7 +170,7 @@ public class gameplay : MonoBehaviour
 		}
 		if (Input.GetKeyUp("o"))
 		{
-			characterScript.character_landed_on_rope(true);
+			characterScript.StartCoroutine(characterScript.character_landed_on_rope(true));
 			print("character_landed_on_rope");
 		}
 		if (Input.GetKeyUp("p"))

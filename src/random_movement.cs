@@ -108,7 +108,7 @@ public class random_movement : MonoBehaviour
                     StartCoroutine("switch_direction", 0);
                 }
 
-                self_transform.Translate(moving_left_right_speed * direction * Time.deltaTime, 0, 0);
+                self_transform.Translate(moving_left_right_speed * direction * Time.deltaTime, 0, 0, Space.World);
 			}
 
 			yield return new WaitForSeconds(0.01f);			
