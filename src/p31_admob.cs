@@ -23,11 +23,11 @@ public class p31_admob : MonoBehaviour {
     }
     public void show_banner()
     {
-        AdMobAndroid.hideBanner(true);
+        AdMobAndroid.hideBanner(false);
     }
     public void hide_banner()
     {
-        AdMobAndroid.hideBanner(false);
+        AdMobAndroid.hideBanner(true);
     }
 
 	//interstitial implementaion
