@@ -72,7 +72,6 @@ internal struct Quaternion {
 public struct Color {
 	public float r, g, b, a;
 	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
-	public override string ToString() => $"({r}, {g}, {b}, {a})";
 }
 
 public struct Bounds {
@@ -525,7 +524,7 @@ public static class Debug {
 public static class Physics {
 	public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 	internal static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
-	internal static HashSet<(Object, Object)> touching = new HashSet<(Object, Object)>();
+	internal static HashSet<(GameObject, GameObject)> touching = new HashSet<(GameObject, GameObject)>();
 
 	public static void IgnoreLayerCollision(int layer_1, int layer_2, bool ignore) {
 		var pair = (Math.Min(layer_1, layer_2), Math.Max(layer_1, layer_2));
@@ -562,7 +561,7 @@ public static class Physics {
 		return false;
 	}
 
-	static Object side(Collider c) => (Object)c.body?.gameObject ?? c.gameObject;
+	static GameObject side(Collider c) => c.body?.gameObject ?? c.gameObject;
 	static Vector3 velocity(Collider c) => c.body?.velocity ?? default;
 
 	// Moves the bodies, then tells both sides of each overlap that starts (enter) or lasts (stay).
@@ -576,7 +575,7 @@ public static class Physics {
 			body.transform.position = to;
 		}
 		var live = Engine.colliders.Where(c => c.live).Select(c => (collider: c, side: side(c), box: c.box, bounds: c.bounds)).ToList();
-		var now = new Dictionary<(Object, Object), (Collider, Collider, Bounds, Bounds)>();
+		var now = new Dictionary<(GameObject, GameObject), (Collider, Collider, Bounds, Bounds)>();
 		foreach (var a in live.Where(a => a.collider.body != null))
 			foreach (var b in live) {
 				var key = (a.side, b.side);
@@ -588,16 +587,16 @@ public static class Physics {
 		foreach (var (key, (a, b, ab, bb)) in now) {
 			bool trigger = a.isTrigger || b.isTrigger, entered = !touching.Contains(key);
 			if (trigger && entered) {
-				messages.Add(((GameObject)key.Item1, "OnTriggerEnter", b));
-				messages.Add(((GameObject)key.Item2, "OnTriggerEnter", a));
+				messages.Add((key.Item1, "OnTriggerEnter", b));
+				messages.Add((key.Item2, "OnTriggerEnter", a));
 			} else if (!trigger) {
 				var point = new ContactPoint { point = (new Vector3(MathF.Max(ab.min.x, bb.min.x), MathF.Max(ab.min.y, bb.min.y), MathF.Max(ab.min.z, bb.min.z)) + new Vector3(MathF.Min(ab.max.x, bb.max.x), MathF.Min(ab.max.y, bb.max.y), MathF.Min(ab.max.z, bb.max.z))) * 0.5f };
 				string message = entered ? "OnCollisionEnter" : "OnCollisionStay";
-				messages.Add(((GameObject)key.Item1, message, new Collision { collider = b, contacts = new[] { point }, relativeVelocity = velocity(b) - velocity(a) }));
-				messages.Add(((GameObject)key.Item2, message, new Collision { collider = a, contacts = new[] { point }, relativeVelocity = velocity(a) - velocity(b) }));
+				messages.Add((key.Item1, message, new Collision { collider = b, contacts = new[] { point }, relativeVelocity = velocity(b) - velocity(a) }));
+				messages.Add((key.Item2, message, new Collision { collider = a, contacts = new[] { point }, relativeVelocity = velocity(a) - velocity(b) }));
 			}
 		}
-		touching = new HashSet<(Object, Object)>(now.Keys);
+		touching = new HashSet<(GameObject, GameObject)>(now.Keys);
 		foreach (var (target, message, argument) in messages)
 			foreach (var behaviour in target.components.OfType<MonoBehaviour>().ToList()) Engine.send(behaviour, message, argument);
 	}
