@@ -561,7 +561,6 @@ public static class Physics {
 		return false;
 	}
 
-	static GameObject side(Collider c) => c.body?.gameObject ?? c.gameObject;
 	static Vector3 velocity(Collider c) => c.body?.velocity ?? default;
 
 	// Moves the bodies, then tells both sides of each overlap that starts (enter) or lasts (stay).
@@ -574,9 +573,12 @@ public static class Physics {
 			if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) to.z = from.z;
 			body.transform.position = to;
 		}
-		var live = Engine.colliders.Where(c => c.live).Select(c => (collider: c, side: side(c), box: c.box, bounds: c.bounds)).ToList();
+		var live = Engine.colliders.Where(c => c.live).Select(c => {
+			var body = c.body;
+			return (collider: c, body, side: body?.gameObject ?? c.gameObject, box: c.box, bounds: c.bounds);
+		}).ToList();
 		var now = new Dictionary<(GameObject, GameObject), (Collider, Collider, Bounds, Bounds)>();
-		foreach (var a in live.Where(a => a.collider.body != null))
+		foreach (var a in live.Where(a => a.body != null))
 			foreach (var b in live) {
 				var key = (a.side, b.side);
 				if (a.side == b.side || now.ContainsKey(key) || now.ContainsKey((b.side, a.side))) continue;

@@ -18,7 +18,6 @@ public class core_loop {
 		play(commands);
 	}
 
-	static Rigidbody body => gameplay_script.character.rigidbody;
 	static Animation helper_animation => characterScript.character_helper.animation;
 
 	[Fact]

@@ -46,6 +46,7 @@ public static class game {
 	public static game_gui gui => GameObject.Find("3_GUI").GetComponent<game_gui>();
 	public static controls controls_script => GameObject.Find("1_GamePlay_object").GetComponent<controls>();
 	public static character_script characterScript => GameObject.Find("7_character").GetComponent<character_script>();
+	public static Rigidbody body => GameObject.Find("7_character").rigidbody;
 	public static GameObject plugins => GameObject.Find("plugins_object");
 
 	public static T field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);

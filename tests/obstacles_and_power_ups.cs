@@ -7,7 +7,6 @@ using static game;
 
 public class obstacles_and_power_ups {
 	static SpawnPool pool => PoolManager.Pools["pool_objects"];
-	static Rigidbody body => gameplay_script.character.rigidbody;
 	static Transform[] spawned => Enumerable.Range(0, gameplay_script.obstacles_layer.childCount).Select(gameplay_script.obstacles_layer.GetChild).Where(t => t.gameObject.activeSelf).ToArray();
 
 	// A run on the given difficulty, with the character standing still and no power-up due.
