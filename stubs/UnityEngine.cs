@@ -353,7 +353,7 @@ public class Rigidbody : Component {
 internal struct WorldBox {
 	public Vector3 center, x, y, z, half;
 	internal float radius(Vector3 axis) => half.x * MathF.Abs(Vector3.dot(x, axis)) + half.y * MathF.Abs(Vector3.dot(y, axis)) + half.z * MathF.Abs(Vector3.dot(z, axis));
-	internal Vector3 extent => new Vector3(radius(new Vector3(1, 0, 0)), radius(new Vector3(0, 1, 0)), radius(new Vector3(0, 0, 1)));
+	internal Bounds bounds => new Bounds { center = center, size = new Vector3(radius(new Vector3(1, 0, 0)), radius(new Vector3(0, 1, 0)), radius(new Vector3(0, 0, 1))) * 2 };
 
 	// Separating axes: a box with no volume touches nothing, and boxes that only meet at a face do not overlap.
 	internal bool overlaps(WorldBox b) {
@@ -374,12 +374,7 @@ public class Collider : Component {
 	public bool enabled = true;
 	public bool isTrigger;
 	internal virtual WorldBox box => default;
-	public Bounds bounds {
-		get {
-			var b = box;
-			return new Bounds { center = b.center, size = b.extent * 2 };
-		}
-	}
+	public Bounds bounds => box.bounds;
 	internal Rigidbody body {
 		get {
 			for (var t = transform; t != null; t = t.parent) if (t.rigidbody != null) return t.rigidbody;
@@ -561,8 +556,6 @@ public static class Physics {
 		return false;
 	}
 
-	static Vector3 velocity(Collider c) => c.body?.velocity ?? default;
-
 	// Moves the bodies, then tells both sides of each overlap that starts (enter) or lasts (stay).
 	internal static void step() {
 		foreach (var body in Engine.bodies.Where(b => !b.isKinematic && b.gameObject.activeInHierarchy)) {
@@ -575,27 +568,33 @@ public static class Physics {
 		}
 		var live = Engine.colliders.Where(c => c.live).Select(c => {
 			var body = c.body;
-			return (collider: c, body, side: body?.gameObject ?? c.gameObject, box: c.box, bounds: c.bounds);
+			var box = c.box;
+			return (collider: c, velocity: body?.velocity ?? default, side: body?.gameObject ?? c.gameObject, box, bounds: box.bounds, moves: body != null);
 		}).ToList();
-		var now = new Dictionary<(GameObject, GameObject), (Collider, Collider, Bounds, Bounds)>();
-		foreach (var a in live.Where(a => a.body != null))
-			foreach (var b in live) {
+		var now = new Dictionary<(GameObject, GameObject), (int, int)>();
+		for (int i = 0; i < live.Count; i++) {
+			if (!live[i].moves) continue;
+			for (int j = 0; j < live.Count; j++) {
+				var (a, b) = (live[i], live[j]);
 				var key = (a.side, b.side);
 				if (a.side == b.side || now.ContainsKey(key) || now.ContainsKey((b.side, a.side))) continue;
 				if (ignored.Contains((Math.Min(a.collider.gameObject.layer, b.collider.gameObject.layer), Math.Max(a.collider.gameObject.layer, b.collider.gameObject.layer)))) continue;
-				if (!apart(a.bounds, b.bounds) && a.box.overlaps(b.box)) now[key] = (a.collider, b.collider, a.bounds, b.bounds);
+				if (!apart(a.bounds, b.bounds) && a.box.overlaps(b.box)) now[key] = (i, j);
 			}
+		}
 		var messages = new List<(GameObject, string, object)>();
-		foreach (var (key, (a, b, ab, bb)) in now) {
-			bool trigger = a.isTrigger || b.isTrigger, entered = !touching.Contains(key);
+		foreach (var (key, (i, j)) in now) {
+			var (a, b) = (live[i], live[j]);
+			bool trigger = a.collider.isTrigger || b.collider.isTrigger, entered = !touching.Contains(key);
 			if (trigger && entered) {
-				messages.Add((key.Item1, "OnTriggerEnter", b));
-				messages.Add((key.Item2, "OnTriggerEnter", a));
+				messages.Add((key.Item1, "OnTriggerEnter", b.collider));
+				messages.Add((key.Item2, "OnTriggerEnter", a.collider));
 			} else if (!trigger) {
+				Bounds ab = a.bounds, bb = b.bounds;
 				var point = new ContactPoint { point = (new Vector3(MathF.Max(ab.min.x, bb.min.x), MathF.Max(ab.min.y, bb.min.y), MathF.Max(ab.min.z, bb.min.z)) + new Vector3(MathF.Min(ab.max.x, bb.max.x), MathF.Min(ab.max.y, bb.max.y), MathF.Min(ab.max.z, bb.max.z))) * 0.5f };
 				string message = entered ? "OnCollisionEnter" : "OnCollisionStay";
-				messages.Add((key.Item1, message, new Collision { collider = b, contacts = new[] { point }, relativeVelocity = velocity(b) - velocity(a) }));
-				messages.Add((key.Item2, message, new Collision { collider = a, contacts = new[] { point }, relativeVelocity = velocity(a) - velocity(b) }));
+				messages.Add((key.Item1, message, new Collision { collider = b.collider, contacts = new[] { point }, relativeVelocity = b.velocity - a.velocity }));
+				messages.Add((key.Item2, message, new Collision { collider = a.collider, contacts = new[] { point }, relativeVelocity = a.velocity - b.velocity }));
 			}
 		}
 		touching = new HashSet<(GameObject, GameObject)>(now.Keys);
