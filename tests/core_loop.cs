@@ -12,9 +12,8 @@ public class core_loop {
 
 	// A run on easy with no obstacles or power-ups in the way.
 	static void start_run(params string[] commands) {
-		load("wait 7", "press 3_GUI play_btn", "press 3_GUI btn_easy");
+		start_run_on("easy");
 		gameplay_script.obstacles_active = false;
-		gameplay_script.power_up_instantiatiation_distance = 1e6f;
 		play(commands);
 	}
 

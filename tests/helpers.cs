@@ -13,6 +13,12 @@ public static class game {
 		play(commands);
 	}
 
+	// A run on the given difficulty, with the character standing still and no power-up due.
+	public static void start_run_on(string difficulty) {
+		load("wait 7", "press 3_GUI play_btn", "press 3_GUI btn_" + difficulty);
+		gameplay_script.power_up_instantiatiation_distance = 1e6f;
+	}
+
 	public static void play(params string[] commands) {
 		foreach (var command in commands) program.execute(command);
 	}

@@ -9,12 +9,6 @@ public class obstacles_and_power_ups {
 	static SpawnPool pool => PoolManager.Pools["pool_objects"];
 	static Transform[] spawned => Enumerable.Range(0, gameplay_script.obstacles_layer.childCount).Select(gameplay_script.obstacles_layer.GetChild).Where(t => t.gameObject.activeSelf).ToArray();
 
-	// A run on the given difficulty, with the character standing still and no power-up due.
-	static void start_run(string difficulty = "easy") {
-		load("wait 7", "press 3_GUI play_btn", "press 3_GUI btn_" + difficulty);
-		gameplay_script.power_up_instantiatiation_distance = 1e6f;
-	}
-
 	static Transform spawn(string name, float x, float y) {
 		var formation = pool.Spawn(pool.prefabs[name]);
 		formation.position = new Vector3(x, y, 0);
@@ -30,7 +24,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void the_climb_brings_formations_from_the_pool_that_go_back_when_far() {
-		start_run();
+		start_run_on("easy");
 		gameplay_script.obstacles_instantiation_distance = 1;
 		play("touch 140 80", "move 340 80", "lift 340 80");
 		Assert.True(until(() => spawned.Length > 0, 4));
@@ -47,7 +41,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void restart_and_home_clear_the_formations() {
-		start_run();
+		start_run_on("easy");
 		play("key x", "key x");
 		Assert.Equal(2, spawned.Length);
 		play("press 3_GUI play_btn");
@@ -58,7 +52,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void units_move_sideways_within_the_walls_and_a_ufo_hums_only_with_sound_on() {
-		start_run();
+		start_run_on("easy");
 		gameplay_script.enemy_random_movement = true;
 		var unit = spawn("red_ninja_1_formation_1", 4, 5).GetChild(0);
 		var xs = Enumerable.Range(0, 20).Select(_ => { play("wait 0.5"); return unit.position.x; }).ToArray();
@@ -72,7 +66,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void an_enemy_body_hits_and_takes_the_rope_away() {
-		start_run();
+		start_run_on("easy");
 		var ninja = spawn("red_ninja_1_formation_1", 0, -5).GetChild(0).GetChild(0);
 		controls_script.rope.gameObject.SetActive(true);
 		send_character(-1.5f, -5.6f, 3, 0);
@@ -91,7 +85,7 @@ public class obstacles_and_power_ups {
 	[InlineData("ufo_1_formation_1", 0, true)]
 	[InlineData("red_alien_1_formation_1", 0, true)]
 	public void a_head_a_shuriken_or_a_ufo_kills(string formation, float x, bool by_shock) {
-		start_run();
+		start_run_on("easy");
 		spawn(formation, 0, -5);
 		send_character(x, -3, 0, -3);
 		Assert.True(until(() => characterScript.character_died, 1));
@@ -103,7 +97,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void a_ninja_body_pushes_a_falling_character_down() {
-		start_run();
+		start_run_on("easy");
 		spawn("red_ninja_1_formation_1", 0, -5);
 		send_character(-0.5f, -5.6f, 0, 0);
 		play("wait 0.0167");
@@ -114,7 +108,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void the_blade_homes_on_the_nearest_enemies_and_a_hit_enemy_comes_back_whole() {
-		start_run();
+		start_run_on("easy");
 		var far = spawn("red_alien_1_formation_1", 3, 8);
 		var near = spawn("red_ninja_1_formation_1", -3, 3);
 		var enemies = new[] { near, far }.Select(f => f.GetChild(0).GetChild(0).gameObject).ToArray();
@@ -136,7 +130,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void a_power_up_comes_after_each_400_of_climb() {
-		start_run();
+		start_run_on("easy");
 		gameplay_script.obstacles_active = false;
 		gameplay_script.power_up_instantiatiation_distance = 1;
 		play("touch 140 80", "move 340 80", "lift 340 80");
@@ -146,7 +140,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void the_long_jump_doubles_the_score_rate_for_10_seconds_with_the_rocket() {
-		start_run();
+		start_run_on("easy");
 		play("key l", "key o", "wait 0.5");
 		Assert.Equal(2, gameplay_script.long_jump_value);
 		Assert.True(gameplay_script.rocket.activeSelf);
@@ -158,7 +152,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void the_developer_keys() {
-		start_run();
+		start_run_on("easy");
 		play("key z");
 		Assert.Equal(10000 / 60f, body.velocity.y, 2);
 		play("key x");
@@ -183,7 +177,7 @@ public class obstacles_and_power_ups {
 	[InlineData("easy", 850, "^ufo_1_formation_1$")]
 	[InlineData("hard", 1200, "^red_(ninja|alien)_([23]_formation_[1-3]|4_formation_[1-5])$|^ufo_2_formation_[1-3]$")]
 	public void generate_name_picks_formations_by_difficulty_and_height(string difficulty, float height, string names) {
-		start_run(difficulty);
+		start_run_on(difficulty);
 		gameplay_script.score_float = height;
 		var picked = Enumerable.Range(0, 60).Select(_ => gameplay_script.generate_name()).ToList();
 		Assert.All(picked, name => Assert.Matches(names, name));
@@ -192,7 +186,7 @@ public class obstacles_and_power_ups {
 
 	[Fact]
 	public void a_formation_is_placed_inside_the_walls() {
-		start_run();
+		start_run_on("easy");
 		gameplay_script.score_float = 650;
 		for (int i = 0; i < 20; i++) gameplay_script.instantiate_obstacle();
 		Assert.All(spawned, f => Assert.InRange(f.position.x, -6 + 4.5f, 6 - 4.5f));
