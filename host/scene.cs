@@ -75,7 +75,9 @@ public static class scene {
 		make("enemy_instantiation_point", y: 12);
 		box(make("left_side_collider", x: -7, tag: "left_side_collider"), 2, 40, 4);
 		box(make("right_side_collider", x: 7, tag: "right_side_collider"), 2, 40, 4);
-		box(make("ground", y: -13, tag: "ground"), 20, 2, 4);
+		// The ground is met by the feet and body colliders alone: the seven boxes on layer 8 are for the rope.
+		box(make("ground", y: -13, tag: "ground"), 20, 2, 4, layer: 10);
+		Physics.IgnoreLayerCollision(8, 10, true);
 		var main = make("main_collider", y: -15);
 		main.AddComponent<Rigidbody>().isKinematic = true;
 		box(main, 40, 6, 200, trigger: true);

@@ -84,8 +84,10 @@ public static class ChartboostAndroid {
 
 	public static bool hasCachedInterstitial(CBLocation location) => Prime31.Services.cached.Contains(location);
 
+	// With none cached, the service loads one and shows it.
 	public static void showInterstitial(CBLocation location) {
-		if (Prime31.Services.cached.Remove(location)) Prime31.Services.say("chartboost", $"interstitial shown at {location}");
+		Prime31.Services.cached.Remove(location);
+		Prime31.Services.say("chartboost", $"interstitial shown at {location}");
 	}
 
 	public static void cacheMoreApps() {

@@ -144,6 +144,8 @@ public class core_loop {
 		gameplay_script.character.position = new Vector3(0, -10, 0);
 		Assert.True(until(() => gui.gameover_screen.activeSelf, 2));
 		Assert.False(gameplay_script.game_is_active);
+		play("wait 3");
+		Assert.Equal(1, gameplay_script.show_interstitial_add_count);
 	}
 
 	[Fact]
@@ -180,7 +182,6 @@ public class core_loop {
 			ads.Add(output(gui.show_gameover_screen).Contains("[chartboost] interstitial shown"));
 			rate.Add(gui.rate_us_screen.activeSelf);
 			if (i == 3) play("wait 1");
-			ChartboostAndroid.cacheInterstitial(CBLocation.ItemStore);
 		}
 		Assert.Equal(new[] { false, false, false, false, true, false, false, false, false, false }, rate);
 		Assert.Equal(new[] { false, false, false, true, false, false, false, true, false, false }, ads);

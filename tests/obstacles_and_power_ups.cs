@@ -96,6 +96,15 @@ public class obstacles_and_power_ups {
 	}
 
 	[Fact]
+	public void a_run_ended_by_an_enemy_counts_one_game_over() {
+		start_run_on("easy");
+		spawn("red_ninja_1_formation_1", 0, -5);
+		send_character(0, -3, 0, -3);
+		Assert.True(until(() => gameplay_script.character.position.y < -16, 5));
+		Assert.Equal(1, gameplay_script.show_interstitial_add_count);
+	}
+
+	[Fact]
 	public void a_ninja_body_pushes_a_falling_character_down() {
 		start_run_on("easy");
 		spawn("red_ninja_1_formation_1", 0, -5);
