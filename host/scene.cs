@@ -201,20 +201,21 @@ public static class scene {
 		var pool = root.AddComponent<SpawnPool>();
 		PoolManager.Pools["pool_objects"] = pool;
 		var holder = make("prefabs", active: false).transform;
+		void add(Transform prefab) => pool.prefabs[prefab.name] = prefab;
 		foreach (var (kind, type) in new[] { ("red_ninja", "ninja"), ("red_alien", "alien"), ("ufo", "ufo") })
 			for (int units = 1; units <= 4; units++)
 				for (int formation = 1; formation <= 5; formation++)
-					pool.prefabs[$"{kind}_{units}_formation_{formation}"] = formation_prefab($"{kind}_{units}_formation_{formation}", holder, kind, type, units, formation);
+					add(formation_prefab($"{kind}_{units}_formation_{formation}", holder, kind, type, units, formation));
 		foreach (var side in new[] { "left", "right" })
 			foreach (var level in new[] { "easy", "hard" })
-				pool.prefabs[$"side_ninja_{side}_{level}"] = formation_prefab($"side_ninja_{side}_{level}", holder, "side_ninja", "side_ninja", 1, side == "left" ? -1 : 1);
+				add(formation_prefab($"side_ninja_{side}_{level}", holder, "side_ninja", "side_ninja", 1, side == "left" ? -1 : 1));
 		var smoke = make("smoke", holder);
 		smoke.AddComponent<tk2dSprite>();
 		smoke.AddComponent<tk2dSpriteAnimator>();
-		pool.prefabs["smoke"] = smoke.transform;
+		add(smoke.transform);
 		var trail = make("trail", holder);
 		clips(trail, "trail");
-		pool.prefabs["trail"] = trail.transform;
+		add(trail.transform);
 	}
 
 	// Units in a row, every other one raised by the formation's number; a side ninja stands at its wall.

@@ -521,9 +521,10 @@ public static class Physics {
 	internal static HashSet<(int, int)> ignored = new HashSet<(int, int)>();
 	internal static HashSet<(GameObject, GameObject)> touching = new HashSet<(GameObject, GameObject)>();
 
+	static (int, int) layers(int layer_1, int layer_2) => (Math.Min(layer_1, layer_2), Math.Max(layer_1, layer_2));
+
 	public static void IgnoreLayerCollision(int layer_1, int layer_2, bool ignore) {
-		var pair = (Math.Min(layer_1, layer_2), Math.Max(layer_1, layer_2));
-		if (ignore) ignored.Add(pair); else ignored.Remove(pair);
+		if (ignore) ignored.Add(layers(layer_1, layer_2)); else ignored.Remove(layers(layer_1, layer_2));
 	}
 
 	public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask) {
@@ -578,7 +579,7 @@ public static class Physics {
 				var (a, b) = (live[i], live[j]);
 				var key = (a.side, b.side);
 				if (a.side == b.side || now.ContainsKey(key) || now.ContainsKey((b.side, a.side))) continue;
-				if (ignored.Contains((Math.Min(a.collider.gameObject.layer, b.collider.gameObject.layer), Math.Max(a.collider.gameObject.layer, b.collider.gameObject.layer)))) continue;
+				if (ignored.Contains(layers(a.collider.gameObject.layer, b.collider.gameObject.layer))) continue;
 				if (!apart(a.bounds, b.bounds) && a.box.overlaps(b.box)) now[key] = (i, j);
 			}
 		}

@@ -73,9 +73,10 @@ public class core_loop {
 		PlayerPrefs.SetInt("best", 5);
 		Assert.True(until(() => gameplay_script.environment_should_move, 3));
 		play("wait 0.3");
-		var start = new[] { gameplay_script.layer_1, gameplay_script.layer_2, gameplay_script.layer_3 }.Select(l => l.position.y).ToArray();
+		var layers = new[] { gameplay_script.layer_1, gameplay_script.layer_2, gameplay_script.layer_3 };
+		var start = layers.Select(l => l.position.y).ToArray();
 		play("wait 0.5");
-		var moved = new[] { gameplay_script.layer_1, gameplay_script.layer_2, gameplay_script.layer_3 }.Select((l, i) => start[i] - l.position.y).ToArray();
+		var moved = layers.Select((l, i) => start[i] - l.position.y).ToArray();
 		Assert.Equal(4.2f / 5, moved[1] / moved[0], 3);
 		Assert.Equal(3.6f / 5, moved[2] / moved[0], 3);
 		Assert.InRange(gameplay_script.character.localPosition.y, -1.5f, -1.5f + body.velocity.y / 60 + 0.01f);
@@ -163,7 +164,7 @@ public class core_loop {
 		Assert.Equal(25, PlayerPrefs.GetInt("best"));
 		Assert.Equal("25 M", gui.best_text.GetComponent<tk2dTextMesh>().text);
 		Assert.True(gui.submit_highscore_notification_shown);
-		Assert.StartsWith("do you want to submit your score", GameObject.Find("notification_text").GetComponent<tk2dTextMesh>().text);
+		Assert.StartsWith("do you want to submit your score", notice);
 		Assert.Equal(1, gameplay_script.long_jump_value);
 		play("press 3_GUI notification_cancel_button", "press 3_GUI play_btn");
 		Assert.Same(gui.tk2dcamera_gui.transform, gui.score_textmesh.transform.parent);

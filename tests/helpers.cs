@@ -54,6 +54,8 @@ public static class game {
 	public static character_script characterScript => GameObject.Find("7_character").GetComponent<character_script>();
 	public static Rigidbody body => GameObject.Find("7_character").rigidbody;
 	public static GameObject plugins => GameObject.Find("plugins_object");
+	// The text of the notification prompt, null while it is hidden.
+	public static string notice => GameObject.Find("notification_text")?.GetComponent<tk2dTextMesh>().text;
 
 	public static T field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 }

@@ -62,7 +62,7 @@ public class launch_and_menus {
 	[Fact]
 	public void escape_freezes_the_game_behind_the_exit_prompt_until_pressed_again() {
 		load("wait 7", "key escape");
-		Assert.Equal("Are you sure you want to exit the game", GameObject.Find("notification_text").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("Are you sure you want to exit the game", notice);
 		Assert.Equal((0f, false), (Time.timeScale, controls_script.controls_active));
 		play("wait 2", "key escape");
 		Assert.False(gui.notification.activeSelf);
@@ -73,7 +73,7 @@ public class launch_and_menus {
 	public void prompts_close_and_a_prompt_asked_for_while_one_animates_is_dropped() {
 		load("wait 7", "press 3_GUI exit_btn");
 		gui.show_notification("second", false, true, 1);
-		Assert.Equal("are you sure you want to exit the game", GameObject.Find("notification_text").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("are you sure you want to exit the game", notice);
 		play("press 3_GUI notification_cancel_button");
 		Assert.False(gui.notification.activeSelf);
 		play("wait 1", "press 3_GUI exit_btn", "wait 1.1");

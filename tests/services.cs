@@ -5,7 +5,6 @@ using static game;
 
 public class services {
 	static T plugin<T>() where T : MonoBehaviour => plugins.GetComponent<T>();
-	static string notice => GameObject.Find("notification_text")?.GetComponent<tk2dTextMesh>().text;
 
 	[Fact]
 	public void the_launch_caches_an_interstitial_then_shows_the_banner_and_the_ad_calls_work() {
