@@ -543,18 +543,21 @@ public class game_gui : MonoBehaviour {
 		p31_google_leaderboards_script.show_leaderboard("YOUR_LEADERBOARD_ID");
 	}
 	/// <summary>
-	/// Toggles between pause and resume. Only the flags, buttons and animation change here, and
-	/// Time.timeScale is not touched.
+	/// Toggles between pause and resume.
 	/// </summary>
 	void pause () {
 		sounds_script.btn.Play();
 		if (game_paused == false) {
 			game_paused = true;
+			Time.timeScale = 0;
+			gameplay_script.controls_script.controls_active = false;
 			resume_btn.SetActive(true);
 			pause_btn.SetActive(false);
 			pause_screen.animation.Play("pause_btn");
 		} else {
 			game_paused = false;
+			Time.timeScale = 1;
+			gameplay_script.controls_script.controls_active = true;
 			resume_btn.SetActive(false);
 			pause_btn.SetActive(true);
 			pause_screen.animation.Play("resume_btn");
@@ -564,6 +567,8 @@ public class game_gui : MonoBehaviour {
 	public void resume () {
 		sounds_script.btn.Play();
 		game_paused = false;
+		Time.timeScale = 1;
+		gameplay_script.controls_script.controls_active = true;
 		resume_btn.SetActive(false);
 		pause_btn.SetActive(true);
 		pause_screen.animation.Play("resume_btn");

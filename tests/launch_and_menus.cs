@@ -88,10 +88,17 @@ public class launch_and_menus {
 
 	[Fact]
 	public void pause_toggles_and_resume_resets() {
-		load("wait 7", "press 3_GUI pause");
+		start_run_on("hard");
+		play("touch 160 80", "move 340 80", "lift 340 80", "wait 1.5", "press 3_GUI pause");
+		var where = gameplay_script.character.position;
+		play("wait 3");
 		Assert.Equal((true, false, true), (gui.resume_btn.activeSelf, gui.pause_btn.activeSelf, gui.game_paused));
+		Assert.Equal((0f, false, where), (Time.timeScale, controls_script.controls_active, gameplay_script.character.position));
 		Assert.True(gui.pause_screen.animation.IsPlaying("pause_btn"));
-		play("press 3_GUI resume");
+		play("press 3_GUI pause");
+		Assert.Equal((1f, true), (Time.timeScale, controls_script.controls_active));
+		play("press 3_GUI pause", "press 3_GUI resume");
+		Assert.Equal((1f, true), (Time.timeScale, controls_script.controls_active));
 		Assert.Equal((false, true, false), (gui.resume_btn.activeSelf, gui.pause_btn.activeSelf, gui.game_paused));
 		Assert.True(gui.pause_screen.animation.IsPlaying("resume_btn"));
 	}
