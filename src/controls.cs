@@ -140,9 +140,9 @@ public class controls : MonoBehaviour {
 	void finger_lifted () {
 
 		if (gameplay_script.character_jumping_first_time == true) {
-			// Euler x lies in 0 to 360, so this accepts a pitch within 30° up (340 to 360) or 30°
+			// Euler x lies in 0 to 360, so this accepts a pitch within 30° up (330 to 360) or 30°
 			// down (0 to 30) of flat. Anything steeper resets the line.
-			if ((rope.localEulerAngles.x >= 0 && rope.localEulerAngles.x <= 30) || (rope.localEulerAngles.x >= 340 && rope.localEulerAngles.x <= 360)) {
+			if ((rope.localEulerAngles.x >= 0 && rope.localEulerAngles.x <= 30) || (rope.localEulerAngles.x >= 330 && rope.localEulerAngles.x <= 360)) {
 				gameplay_script.character_first_jump();
 			} else {
 				rope.gameObject.SetActive(false);

@@ -38,7 +38,8 @@ public class core_loop {
 	[InlineData(4, -2, true)]
 	[InlineData(4, 1, true)]
 	[InlineData(-4, 1, true)]
-	[InlineData(4, 2, false)]
+	[InlineData(4, 2, true)]
+	[InlineData(3, 2, false)]
 	[InlineData(4, -3, false)]
 	public void the_first_line_must_lie_within_the_codes_angles(float dx, float dy, bool jumps) {
 		start_run(line(0, -7, dx, -7 + dy));
