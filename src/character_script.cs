@@ -165,11 +165,11 @@ public class character_script : MonoBehaviour {
 			character_helper.SetActive(false);
 			
 			// find out froward direction and then set the back poistion for action
-			if(character_helper.transform.localEulerAngles.y == 30) {
+			if(Mathf.Abs(character_helper.transform.localEulerAngles.y - 30) < 1) {
 				gameplay_script.character_take_shock_pose.localEulerAngles = new Vector3(0, 180, 0);
 			}
 			
-			if(character_helper.transform.localEulerAngles.y == (360 - 30)) {
+			if(Mathf.Abs(character_helper.transform.localEulerAngles.y - (360 - 30)) < 1) {
 				gameplay_script.character_take_shock_pose.localEulerAngles = new Vector3(0, 0, 0);
 			}
 			
@@ -427,14 +427,16 @@ public class character_script : MonoBehaviour {
 			character_helper.GetComponent<Animation>().Play("jump_from_rope");
 		}
 		
-		// check for speed effect
-		check_for_speed_effect(controls_script.rope.localScale.z, landed_on_rope_local);
+		if(character_died == false) {
+			// check for speed effect
+			check_for_speed_effect(controls_script.rope.localScale.z, landed_on_rope_local);
+		}
 		
 		yield return new WaitForSeconds(0.12f);
 		
-		gameplay_script.character_body_collider.SetActive(true);
-		
 		if(character_died == false) {
+			gameplay_script.character_body_collider.SetActive(true);
+			
 			// Sets y outright, so a boost added by check_for_speed_effect lasts only the preceding
 			// 0.12 s.
 			GetComponent<Rigidbody>().velocity = new Vector3(GetComponent<Rigidbody>().velocity.x, vertical_force_intensity, 0);
@@ -444,7 +446,9 @@ public class character_script : MonoBehaviour {
 		
 		ttt();
 		
-		controls_script.controls_active = true;
+		if(character_died == false) {
+			controls_script.controls_active = true;
+		}
 		
 		landed_on_rope = false;
 		

@@ -302,7 +302,7 @@ public class gameplay : MonoBehaviour
 		{
 			// Waits half the flip so the fall pose blends in mid-flip. This is checked again
 			// afterwards because the hero may land or die meanwhile.
-			yield return new WaitForSeconds(characterScript.character_helper.animation["flip"].length / 2f);
+			yield return new WaitForSeconds(characterScript.character_helper.animation["flip"].length / characterScript.character_helper.animation["flip"].speed / 2f);
 		}
 		if (!characterScript.landed_on_rope && !characterScript.character_died)
 		{
@@ -689,7 +689,7 @@ public class gameplay : MonoBehaviour
 			trail_instance.Translate(0f, 1f, 0f, Space.World);
 			trail_instance.parent = layer_3;
 			// Trail faces the hero's current heading: 30 degrees means moving left.
-			if (characterScript.character_helper.transform.localEulerAngles.y == 30f)
+			if (Mathf.Abs(characterScript.character_helper.transform.localEulerAngles.y - 30f) < 1f)
 			{
 				trail_instance.localEulerAngles = new Vector3(0f, 180f, 0f);
 			}
