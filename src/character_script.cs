@@ -395,17 +395,17 @@ public class character_script : MonoBehaviour {
 		// remvoe the collision checking
 		check_for_collisions = false;
 		
-		rrr();
+		disable_box_colliders();
 		
 		
 		// The int overload excludes the upper bound, so this is 1 or 2.
-		int rand__ = Random.Range(1, 3);
+		int jump_sound = Random.Range(1, 3);
 		
-		if(rand__ == 1) {
+		if(jump_sound == 1) {
 			sounds_script.jump_1.Play();
 		}
 		
-		if(rand__ == 2) {
+		if(jump_sound == 2) {
 			sounds_script.jump_4.Play();
 		}
 		
@@ -444,7 +444,7 @@ public class character_script : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.5f);
 		
-		ttt();
+		enable_box_colliders();
 		
 		if(character_died == false) {
 			controls_script.controls_active = true;
@@ -613,10 +613,10 @@ public class character_script : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Turns off all seven box colliders for the launch; ttt restores them. Every box field must be
-	/// assigned.
+	/// Turns off all seven box colliders for the launch; enable_box_colliders restores them. Every
+	/// box field must be assigned.
 	/// </summary>
-	public void rrr() {
+	public void disable_box_colliders() {
 		box_1.GetComponent<BoxCollider>().enabled = false;
 		box_2.GetComponent<BoxCollider>().enabled = false;
 		box_3.GetComponent<BoxCollider>().enabled = false;
@@ -626,7 +626,7 @@ public class character_script : MonoBehaviour {
 		box_7.GetComponent<BoxCollider>().enabled = false;
 	}
 	
-	public void ttt() {
+	public void enable_box_colliders() {
 		box_1.GetComponent<BoxCollider>().enabled = true;
 		box_2.GetComponent<BoxCollider>().enabled = true;
 		box_3.GetComponent<BoxCollider>().enabled = true;
