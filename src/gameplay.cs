@@ -195,12 +195,12 @@ public class gameplay : MonoBehaviour
 		{
 			// Range with ints excludes the upper bound, giving 1 to 3. Blade therefore gets two
 			// chances in three and long jump one.
-			int num = UnityEngine.Random.Range(1, 4);
-			if (num == 1 || num == 3)
+			int power_up = UnityEngine.Random.Range(1, 4);
+			if (power_up == 1 || power_up == 3)
 			{
 				StartCoroutine(blade_coroutine());
 			}
-			if (num == 2)
+			if (power_up == 2)
 			{
 				StartCoroutine(long_jump_power_up_coroutine());
 			}
@@ -236,17 +236,17 @@ public class gameplay : MonoBehaviour
 			// Per-frame climb since last frame, scaled by gameplay_speed and doubled while the
 			// long-jump power-up sets long_jump_value to 2. A long_jump_value of 0 freezes
 			// scrolling and scoring, so it must be set before play starts.
-			character_speed = character.rigidbody.velocity.y / 8f * Time.deltaTime * gameplay_speed * (float)long_jump_value;
+			character_speed = character.rigidbody.velocity.y / 8f * Time.deltaTime * gameplay_speed * long_jump_value;
 			// Score accumulates at four times the scroll rate (divide by 2 instead of 8). Example:
 			// velocity.y 8, deltaTime 0.02, speed 1, long jump 1 adds 0.08 to score_float.
-			score_float += character.rigidbody.velocity.y / 2f * Time.deltaTime * gameplay_speed * (float)long_jump_value;
+			score_float += character.rigidbody.velocity.y / 2f * Time.deltaTime * gameplay_speed * long_jump_value;
 			// Ceil means any positive fraction already counts as the next whole metre.
 			score = (int)Mathf.Ceil(score_float);
 			// Spawn countdowns ignore long_jump_value, so a long jump scores faster without
 			// spawning enemies or power-ups sooner.
 			obstacles_instantiation_distance -= character.rigidbody.velocity.y / 2f * Time.deltaTime * gameplay_speed;
 			power_up_instantiatiation_distance -= character.rigidbody.velocity.y / 2f * Time.deltaTime * gameplay_speed;
-			game_gui_script.score_textmesh_component.text = string.Empty + score + " M";
+			game_gui_script.score_textmesh_component.text = "" + score + " M";
 			move_environment();
 		}
 		// Negative speed means upward velocity has turned downward. Scrolling stops and controls
@@ -312,29 +312,27 @@ public class gameplay : MonoBehaviour
 
 	public void despawn_everything()
 	{
-		GameObject[] array = GameObject.FindGameObjectsWithTag("enemy");
-		GameObject[] array2 = array;
-		foreach (GameObject gameObject in array2)
+		foreach (GameObject enemy_object in GameObject.FindGameObjectsWithTag("enemy"))
 		{
-			if (gameObject.transform.gameObject.activeInHierarchy)
+			if (enemy_object.activeInHierarchy)
 			{
 				// Enemy tags sit two levels below the pooled root, so the grandparent is what is
 				// despawned.
-				PathologicalGames.PoolManager.Pools["pool_objects"].Despawn(gameObject.transform.parent.parent);
+				PathologicalGames.PoolManager.Pools["pool_objects"].Despawn(enemy_object.transform.parent.parent);
 			}
 		}
 	}
 
 	public void instantiate_obstacle()
 	{
-		Transform transform = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs[generate_name()];
-		Transform transform2 = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(transform);
-		transform2.position = enemy_instantiation_point.position;
-		enemy_script = transform2.GetComponent<enemy>();
+		Transform obstacle_prefab = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs[generate_name()];
+		Transform obstacle_instance = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(obstacle_prefab);
+		obstacle_instance.position = enemy_instantiation_point.position;
+		enemy_script = obstacle_instance.GetComponent<enemy>();
 		// Keeps the whole formation within x -6..6 by narrowing the range by half its width on
 		// each side.
-		transform2.Translate(UnityEngine.Random.Range(-6f + enemy_script.width / 2f, 6f - enemy_script.width / 2f), 0f, 0f, Space.World);
-		transform2.parent = obstacles_layer;
+		obstacle_instance.Translate(UnityEngine.Random.Range(-6f + enemy_script.width / 2f, 6f - enemy_script.width / 2f), 0f, 0f, Space.World);
+		obstacle_instance.parent = obstacles_layer;
 		// The next spawn waits 20 units plus this formation's height, so taller formations never
 		// overlap the next.
 		obstacles_instantiation_distance = 20f + enemy_script.height;
@@ -346,8 +344,8 @@ public class gameplay : MonoBehaviour
 	/// </summary>
 	public string generate_name()
 	{
-		// Fallback key, replaced at line 425 in every path.
-		string text = "red_ninja_4_formation_5";
+		// Fallback key, replaced below in every path.
+		string prefab_name = "red_ninja_4_formation_5";
 		if (difficulty_mode == "hard" && score_float > 100f && score_float < 300f)
 		{
 			rand_1 = UnityEngine.Random.Range(1, 3);
@@ -461,7 +459,7 @@ public class gameplay : MonoBehaviour
 		{
 			rand_string = "ufo";
 		}
-		text = rand_string + "_" + rand_2 + "_formation_" + rand_3;
+		prefab_name = rand_string + "_" + rand_2 + "_formation_" + rand_3;
 		// Early heights override everything above with side ninjas: below 100 on hard and 200 on
 		// easy.
 		if (difficulty_mode == "hard" && score_float < 100f)
@@ -469,11 +467,11 @@ public class gameplay : MonoBehaviour
 			rand_1 = UnityEngine.Random.Range(1, 3);
 			if (rand_1 == 1)
 			{
-				text = "side_ninja_right_hard";
+				prefab_name = "side_ninja_right_hard";
 			}
 			if (rand_1 == 2)
 			{
-				text = "side_ninja_left_hard";
+				prefab_name = "side_ninja_left_hard";
 			}
 			enemy_random_movement = false;
 		}
@@ -482,15 +480,15 @@ public class gameplay : MonoBehaviour
 			rand_1 = UnityEngine.Random.Range(1, 3);
 			if (rand_1 == 1)
 			{
-				text = "side_ninja_right_easy";
+				prefab_name = "side_ninja_right_easy";
 			}
 			if (rand_1 == 2)
 			{
-				text = "side_ninja_left_easy";
+				prefab_name = "side_ninja_left_easy";
 			}
 			enemy_random_movement = false;
 		}
-		return text;
+		return prefab_name;
 	}
 
 	public void move_environment()
@@ -642,8 +640,8 @@ public class gameplay : MonoBehaviour
 				// Hides the hit enemy so it is no longer found by tag. despawned_by_blade is set
 				// for the enemy's own cleanup.
 				closest_enemy.gameObject.SetActive(false);
-				Transform smoke_Prefab = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs["smoke"];
-				Transform smoke_instance = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(smoke_Prefab);
+				Transform smoke_prefab = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs["smoke"];
+				Transform smoke_instance = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(smoke_prefab);
 				sounds_script.blast.Play();
 				if (enemy_script.type == "ninja" || enemy_script.type == "side_ninja")
 				{
@@ -670,7 +668,7 @@ public class gameplay : MonoBehaviour
 		character_feet_collider.SetActive(true);
 		character_body_collider.SetActive(true);
 		// Stopping by name works only because trail was started by name.
-		base.StopCoroutine("trail");
+		StopCoroutine("trail");
 		blade_power_up_running = false;
 		sounds_script.spin.Stop();
 		blade.SetActive(false);
@@ -683,8 +681,8 @@ public class gameplay : MonoBehaviour
 	{
 		while (true)
 		{
-			Transform trail_Prefab = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs["trail"];
-			Transform trail_instance = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(trail_Prefab);
+			Transform trail_prefab = PathologicalGames.PoolManager.Pools["pool_objects"].prefabs["trail"];
+			Transform trail_instance = PathologicalGames.PoolManager.Pools["pool_objects"].Spawn(trail_prefab);
 			trail_instance.position = character.position;
 			trail_instance.Translate(0f, 1f, 0f, Space.World);
 			trail_instance.parent = layer_3;
@@ -735,45 +733,45 @@ public class gameplay : MonoBehaviour
 				}
 			}
 		}
-		for (int l = 1; l < environment.childCount; l++)
+		for (int i = 1; i < environment.childCount; i++)
 		{
-			float num = 0f;
-			for (int m = 0; m < 2; m++)
+			float stacked_height = 0f;
+			for (int j = 0; j < 2; j++)
 			{
-				environment.GetChild(l).GetChild(m).localPosition = new Vector3(0f, num, 0f);
-				environment.GetChild(l).GetChild(m).GetComponent<loopable_collider>().active_area = for_which_area;
-				if (m == 0)
+				environment.GetChild(i).GetChild(j).localPosition = new Vector3(0f, stacked_height, 0f);
+				environment.GetChild(i).GetChild(j).GetComponent<loopable_collider>().active_area = for_which_area;
+				if (j == 0)
 				{
-					environment.GetChild(l).GetChild(m).GetComponent<loopable_collider>().partner_loopable_object = environment.GetChild(l).GetChild(m + 1);
+					environment.GetChild(i).GetChild(j).GetComponent<loopable_collider>().partner_loopable_object = environment.GetChild(i).GetChild(j + 1);
 				}
-				if (m == 1)
+				if (j == 1)
 				{
-					environment.GetChild(l).GetChild(m).GetComponent<loopable_collider>().partner_loopable_object = environment.GetChild(l).GetChild(m - 1);
+					environment.GetChild(i).GetChild(j).GetComponent<loopable_collider>().partner_loopable_object = environment.GetChild(i).GetChild(j - 1);
 				}
-				num = 0f;
-				environment.GetChild(l).GetChild(m).GetChild(for_which_area).gameObject.SetActive(true);
-				for (int n = 0; n < environment.GetChild(l).GetChild(m).GetChild(for_which_area).childCount; n++)
+				stacked_height = 0f;
+				environment.GetChild(i).GetChild(j).GetChild(for_which_area).gameObject.SetActive(true);
+				for (int k = 0; k < environment.GetChild(i).GetChild(j).GetChild(for_which_area).childCount; k++)
 				{
-					environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetChild(n).gameObject.SetActive(true);
-					environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetChild(n).localPosition = new Vector3(0f, num, 0f);
+					environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetChild(k).gameObject.SetActive(true);
+					environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetChild(k).localPosition = new Vector3(0f, stacked_height, 0f);
 					// Stacks pieces end to end. Example: heights 10 and 6 put the second at y 10
 					// and total 16.
-					num += environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetChild(n).GetComponent<BoxCollider>()
+					stacked_height += environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetChild(k).GetComponent<BoxCollider>()
 						.bounds.size.y;
-					if (environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetChild(n)
+					if (environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetChild(k)
 						.tag == "env_loopable_image")
 					{
-						environment.GetChild(l).GetChild(m).GetChild(0).localPosition = environment.GetChild(l).GetChild(m).GetChild(for_which_area)
-							.GetChild(n).localPosition;
-						environment.GetChild(l).GetChild(m).GetChild(0).localScale = new Vector3(1f, environment.GetChild(l).GetChild(m).GetChild(for_which_area)
-							.GetChild(n).GetComponent<BoxCollider>()
+						environment.GetChild(i).GetChild(j).GetChild(0).localPosition = environment.GetChild(i).GetChild(j).GetChild(for_which_area)
+							.GetChild(k).localPosition;
+						environment.GetChild(i).GetChild(j).GetChild(0).localScale = new Vector3(1f, environment.GetChild(i).GetChild(j).GetChild(for_which_area)
+							.GetChild(k).GetComponent<BoxCollider>()
 							.bounds.size.y, 1f);
-						environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetComponent<area>().loopable_area_length = environment.GetChild(l).GetChild(m).GetChild(for_which_area)
-							.GetChild(n).GetComponent<BoxCollider>()
+						environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetComponent<area>().loopable_area_length = environment.GetChild(i).GetChild(j).GetChild(for_which_area)
+							.GetChild(k).GetComponent<BoxCollider>()
 							.bounds.size.y;
 					}
 				}
-				environment.GetChild(l).GetChild(m).GetChild(for_which_area).GetComponent<area>().total_area_length = num;
+				environment.GetChild(i).GetChild(j).GetChild(for_which_area).GetComponent<area>().total_area_length = stacked_height;
 			}
 		}
 	}
@@ -784,9 +782,9 @@ public class gameplay : MonoBehaviour
 		layer_2.localPosition = new Vector3(0f, 0f, 30f);
 		layer_3.localPosition = new Vector3(0f, 0f, 50f);
 		// Arranged from 5 down to 1, so area 1 is left active at start.
-		for (int num = 5; num > 0; num--)
+		for (int area_number = 5; area_number > 0; area_number--)
 		{
-			arrange_loopable_objects(num);
+			arrange_loopable_objects(area_number);
 		}
 	}
 }
