@@ -88,7 +88,7 @@ public class game_gui : MonoBehaviour {
 	/// </summary>
 	void Start () {
 	    vservPlugin.SetRefreshRate(40);
-		vservPlugin.SetRequestTimeOut((ushort)30);
+		vservPlugin.SetRequestTimeOut(30);
 		vservPlugin.SetTestMode(false);
 		
 		banner_created = false;
@@ -108,7 +108,6 @@ public class game_gui : MonoBehaviour {
 			PlayerPrefs.SetInt("rate_btn_pressed",2);
 		}
 		
-		int best = PlayerPrefs.GetInt("best");
 		best_text_textmesh_component = best_text.GetComponent<tk2dTextMesh>();
 		best_text_textmesh_component.text = ""+PlayerPrefs.GetInt("best");
 		
@@ -131,7 +130,7 @@ public class game_gui : MonoBehaviour {
 		
 		StartCoroutine(hide_splash_screen());
 		
-		debug_text_textmesh_component.text = ""+"Jordan Vale";
+		debug_text_textmesh_component.text = "Jordan Vale";
 		if (debug_mode == false) {		
 			debug_text.SetActive(false);
 		}
@@ -324,7 +323,6 @@ public class game_gui : MonoBehaviour {
 	}
 	
 	void buy_moves_window_close_btn () {
-		buy_moves_screen.SetActive(false);
 		buy_moves_screen.SetActive(false);
 	}
 
