@@ -36,8 +36,6 @@ public class custom_functions : MonoBehaviour {
 	
 		bool animation_completed = false;
 		
-		int i = 1;
-		
 		while(animation_completed == false) {
 			
 			object_to_play_animation_on.GetComponent<Animation>().Play(animation_name);
@@ -56,8 +54,6 @@ public class custom_functions : MonoBehaviour {
 			
 			// Resumes next frame; a WaitForSeconds would never end while timeScale is 0.
 			yield return null;
-			
-			i++;
 		}
 	}
 }

@@ -108,7 +108,7 @@ public class p31_google_leaderboards : MonoBehaviour
             {
 
 
-                PlayGameServices.submitScore(leaderboard_id, (long)score);
+                PlayGameServices.submitScore(leaderboard_id, score);
                 score_ = score;
             }
             else
@@ -143,7 +143,7 @@ public class p31_google_leaderboards : MonoBehaviour
 
         if (submit_score_request)
         {
-            PlayGameServices.submitScore(leaderboard_id_, (long)score_);
+            PlayGameServices.submitScore(leaderboard_id_, score_);
             submit_score_request = false;
         }
     }
@@ -158,7 +158,7 @@ public class p31_google_leaderboards : MonoBehaviour
     {
         try
         {
-            IPHostEntry GG = Dns.GetHostEntry("www.google.com");
+            Dns.GetHostEntry("www.google.com");
             return true;
         }
         catch

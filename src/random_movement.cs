@@ -85,8 +85,6 @@ public class random_movement : MonoBehaviour
 
 	public IEnumerator sideways_movement_coroutine()
 	{
-		int i = 0;
-
 		for(;;)
 		{
             
@@ -112,7 +110,6 @@ public class random_movement : MonoBehaviour
 			}
 
 			yield return new WaitForSeconds(0.01f);			
-			i++;
 		}
 	}
 
@@ -133,8 +130,6 @@ public class random_movement : MonoBehaviour
 			    direction = 1;
 		    }
         }
-
-		int i = 0;
 
 		for(;;)
 		{			
@@ -176,7 +171,6 @@ public class random_movement : MonoBehaviour
 		
 
 			yield return new WaitForSeconds(UnityEngine.Random.Range(8, 12));
-			i++;
 		}
     }
 
